@@ -85,9 +85,8 @@ namespace DatafeedClient
 
             public string IniReadValue(string Section, string Key, string Default)
             {
-                // The buffer holds 255 characters, but 1024 is passed as its size, so values
-                // longer than 255 characters are not covered by this capacity.
-                StringBuilder RetVal = new StringBuilder(255);
+                // The buffer holds 1024 characters, the size passed, so longer values are cut.
+                StringBuilder RetVal = new StringBuilder(1024);
                 GetPrivateProfileString(Section, Key, "", RetVal, 1024, this.path);
                 // An empty value is treated as missing, so a key set to an empty string also
                 // yields Default.
