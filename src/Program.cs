@@ -451,12 +451,10 @@ namespace DatafeedClient
                 Logmsgs.Enqueue("Port: " + iPort + " (default)");
             }
 
-            // This return happens before the logger is configured or flushed, so the queued
-            // messages are never written anywhere.
+            // Without both, the message is logged with the others and the run fails below.
             if (dfUser.Length == 0 || dfPassword.Length == 0)
             {
                 Logmsgs.Enqueue("No username/password combination found. Please check configuration.");
-                return;
             }
 
 
@@ -491,7 +489,7 @@ namespace DatafeedClient
             {
                 DfLogger.LogMessage(Logmsgs.Dequeue());
             }
-            if (dfProcess(dfUser, dfPassword, dfServer, iPort, inputFileName, outputFileName))
+            if (dfUser.Length > 0 && dfPassword.Length > 0 && dfProcess(dfUser, dfPassword, dfServer, iPort, inputFileName, outputFileName))
             {
                 DfLogger.LogMessage("Completed Successfully.");
                 DfLogger.LogMessage(" ");

@@ -118,6 +118,9 @@ namespace DatafeedClient.Tests
 
             Assert.Equal(1, Run("inputfile=missing.txt", "logfile=input.log"));
             Assert.Contains("Can not open missing.txt", Text("input.log"));
+
+            Assert.Equal(1, Run("username=", "password=", "logfile=credentials.log"));
+            Assert.Contains("No username/password combination found.", Text("credentials.log"));
         }
     }
 }
