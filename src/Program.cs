@@ -61,7 +61,7 @@ namespace DatafeedClient
                 string currentLocation = Directory.GetCurrentDirectory() + '\\' + INIPath;
                 string desktopLocation = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + DfConstants.COMPANYNAME + "\\" + INIPath;
 
-                if ( INIPath.Contains(":\\") || INIPath.StartsWith("\\\\")) {
+                if ( INIPath.Contains(":\\") || INIPath.StartsWith("\\\\") || INIPath.StartsWith("/")) {
                     return new IniFile(INIPath);
                 }
 

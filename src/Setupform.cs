@@ -45,7 +45,7 @@ namespace DatafeedClient
         private RadioButton displaymodeDefault;
 
         private static string defaultConfigDirectory = Environment.GetFolderPath(
-            Environment.SpecialFolder.ApplicationData) + "\\Fernwood Systems";
+            Environment.SpecialFolder.ApplicationData) + "\\" + Program.DfConstants.COMPANYNAME;
         private static string defaultConfigFile = defaultConfigDirectory + "\\WDCI.INI";
 
         /// <summary>
@@ -276,9 +276,9 @@ namespace DatafeedClient
             }
             else
             {
-                // The accepted forms are a UNC path starting with "\\" or a drive letter followed
-                // by ":\", as in "D:\feeds".
-                if (!(homedirTextbox.Text.Substring(0, 2).Equals(@"\\"))
+                // The accepted forms are a UNC path starting with "\\", a drive letter followed
+                // by ":\", as in "D:\feeds", or a path starting with "/".
+                if (!homedirTextbox.Text.StartsWith("/") && !(homedirTextbox.Text.Substring(0, 2).Equals(@"\\"))
                     && !(System.Text.RegularExpressions.Regex.IsMatch("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ",
                         homedirTextbox.Text.Substring(0, 1))
                         && (homedirTextbox.Text.Substring(1, 2).Equals(@":\"))))
@@ -689,7 +689,7 @@ namespace DatafeedClient
             this.userProfileDirectoryLabel.Name = "userProfileDirectoryLabel";
             this.userProfileDirectoryLabel.Size = new Size(205, 13);
             this.userProfileDirectoryLabel.TabIndex = 14;
-            this.userProfileDirectoryLabel.Text = "Application Data\\Fernwood Systems\\";
+            this.userProfileDirectoryLabel.Text = "Application Data\\" + Program.DfConstants.COMPANYNAME + "\\";
             // 
             // advancedButton
             // 
