@@ -74,9 +74,9 @@ namespace DatafeedClient.Tests
         [Fact]
         public void RunFromArgumentsWritesEveryReply()
         {
-            Assert.Equal(0, Run());
+            Assert.Equal(0, Run("logfile=logs\\run.log"));
             Assert.Equal(Expected, File.ReadAllLines(Path.Combine(config.Dir, "out.txt")));
-            Assert.Contains("Completed Successfully.", Text("run.log"));
+            Assert.Contains("Completed Successfully.", Text("logs", "run.log"));
         }
 
         [Fact]

@@ -1,0 +1,28 @@
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Xunit;
+
+namespace DatafeedClient.Tests
+{
+    public class DisplayTests
+    {
+        // As Main does for display=verbose: the window is started, then every message goes to it.
+        [Fact]
+        public void VerboseWindowListsEveryMessage()
+        {
+            DfLogger.showOutputForm();
+            OutputForm window = (OutputForm)typeof(DfLogger)
+                .GetField("oF", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            for (int i = 0; i < 50 && !window.Visible; i++)
+            {
+                Thread.Sleep(100);
+            }
+            DfLogger.LogMessage("Line #1: 'AAPL'");
+            DfLogger.LogMessage("1 Records Processed...");
+            Assert.True(window.Visible);
+            Assert.Equal(new object[] { "Line #1: 'AAPL'", "1 Records Processed..." }, window.outputListBox.Items.Cast<object>());
+            DfLogger.closeWindow();
+        }
+    }
+}
