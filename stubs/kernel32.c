@@ -107,22 +107,17 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     long length, line_start, line_end, insert_at;
     const char *value = def, *value_end = def + strlen(def);
     char *text = read_file(path, &length);
-    int n;
+    int n = 0;
+    /* value stays the default unless the key is found. */
     if (text)
         find_key(text, length, section, key, &line_start, &line_end, &value, &value_end, &insert_at);
-    if (!text || line_start < 0) {
-        value = def;
-        value_end = def + strlen(def);
+    if (size > 0) {
+        n = (int)(value_end - value);
+        if (n > size - 1)
+            n = size - 1;
+        memcpy(ret, value, n);
+        ret[n] = '\0';
     }
-    if (size <= 0) {
-        free(text);
-        return 0;
-    }
-    n = (int)(value_end - value);
-    if (n > size - 1)
-        n = size - 1;
-    memcpy(ret, value, n);
-    ret[n] = '\0';
     free(text);
     return n;
 }
