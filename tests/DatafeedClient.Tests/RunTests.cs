@@ -61,7 +61,11 @@ namespace DatafeedClient.Tests
         {
             string[] given = { "server=127.0.0.1", "port=" + port, "username=DEMO", "password=SECRET",
                 "inputfile=in.txt", "outputfile=out.txt", "display=none", "logfile=run.log" };
-            Process client = Mono("DatafeedClient.exe", given.Concat(args).ToArray());
+            return Ended(Mono("DatafeedClient.exe", given.Concat(args).ToArray()));
+        }
+
+        static int Ended(Process client)
+        {
             Assert.True(client.WaitForExit(60000), "the run did not end");
             return client.ExitCode;
         }
@@ -96,9 +100,7 @@ namespace DatafeedClient.Tests
             ini.IniWriteValue("files", "outputfile", "out.txt");
             ini.IniWriteValue("files", "logfile", "on");
 
-            Process client = Mono("DatafeedClient.exe");
-            Assert.True(client.WaitForExit(60000), "the run did not end");
-            Assert.Equal(0, client.ExitCode);
+            Assert.Equal(0, Ended(Mono("DatafeedClient.exe")));
             Assert.Equal(Expected, File.ReadAllLines(Path.Combine(home, "out.txt")));
             Assert.Contains("Completed Successfully.", Text("home", "DCI.LOG"));
         }
