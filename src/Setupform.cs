@@ -200,10 +200,10 @@ namespace DatafeedClient
         private bool validateFilename(string filename, string filetype)
         {
             // A path containing a backslash must be a UNC path, drive-absolute, or start with a
-            // backslash. For example, "in.txt" and "C:\data\in.txt" pass, while "data\in.txt" is
-            // rejected.
-            if ((!filename.StartsWith(@"\\")) && (filename.Contains("\\")) 
-                && (!filename.Substring(1, 1).Equals(":")) && (!filename.Substring(1, 1).Equals(@"\")))
+            // backslash. For example, "in.txt", "\in.txt" and "C:\data\in.txt" pass, while
+            // "data\in.txt" is rejected.
+            if ((!filename.StartsWith(@"\")) && (filename.Contains("\\")) 
+                && (!filename.Substring(1, 1).Equals(":")))
             {
                 MessageBox.Show(filetype + ": Please use absolute pathname or no pathname.");
                 return false;
@@ -278,10 +278,10 @@ namespace DatafeedClient
             {
                 // The accepted forms are a UNC path starting with "\\", a drive letter followed
                 // by ":\", as in "D:\feeds", or a path starting with "/".
-                if (!homedirTextbox.Text.StartsWith("/") && !(homedirTextbox.Text.Substring(0, 2).Equals(@"\\"))
-                    && !(System.Text.RegularExpressions.Regex.IsMatch("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ",
-                        homedirTextbox.Text.Substring(0, 1))
-                        && (homedirTextbox.Text.Substring(1, 2).Equals(@":\"))))
+                if (!homedirTextbox.Text.StartsWith("/") && !(homedirTextbox.Text.StartsWith(@"\\"))
+                    && !(System.Text.RegularExpressions.Regex.IsMatch(homedirTextbox.Text.Substring(0, 1),
+                        "[abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ]")
+                        && (homedirTextbox.Text.Substring(1).StartsWith(@":\"))))
                 {
                     ret = true;
                     MessageBox.Show("Default Directory must either be blank or an absolute path.");
@@ -292,9 +292,10 @@ namespace DatafeedClient
                 }
             }
 
-            if (!Directory.Exists(homedirTextbox.Text))
+            // A blank or rejected entry is not offered for creation.
+            if (!ret && homedirTextbox.Text.Length > 0 && !Directory.Exists(homedirTextbox.Text))
             {
-                DialogResult result = MessageBox.Show("Directory + \"" + homedirTextbox.Text
+                DialogResult result = MessageBox.Show("Directory \"" + homedirTextbox.Text
                     + "\" does not exist.\nCreate?", "Create Directory?", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
                 if (result.Equals(DialogResult.Yes))
@@ -347,9 +348,9 @@ namespace DatafeedClient
                 catch (Exception ex2Del) { }
             }
 
-            // This reminder appears only when the directory differs from the saved one. It sets
-            // ret to false, so it informs the user without holding focus.
-            if (!(homedirTextbox.Text.Equals(configIni.IniReadValue("config", "home_dir", "")))
+            // This reminder appears only when the directory is accepted and differs from the saved
+            // one. It informs the user without holding focus.
+            if (!ret && !(homedirTextbox.Text.Equals(configIni.IniReadValue("config", "home_dir", "")))
                 && (Directory.Exists(homedirTextbox.Text))
                 && (validateFilename(inputFilenameTextbox.Text, "Input File"))
                 && !File.Exists(homedirTextbox.Text + @"\" + inputFilenameTextbox.Text))

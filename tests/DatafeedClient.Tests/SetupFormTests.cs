@@ -1,5 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -10,6 +13,57 @@ namespace DatafeedClient.Tests
         static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true)[0];
+        }
+
+        // As when focus leaves the box: its Validating handler runs, and Cancel holds the focus.
+        static bool Held(TextBox box, string text)
+        {
+            box.Text = text;
+            CancelEventArgs e = new CancelEventArgs();
+            typeof(Control).GetMethod("OnValidating", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(box, new object[] { e });
+            return e.Cancel;
+        }
+
+        [Fact]
+        public void FieldsAreCheckedAsFocusLeaves()
+        {
+            using (var config = new TempConfig())
+            {
+                SetupForm form = new SetupForm();
+                int messages = 0, checkMessages = -1;
+                bool inputHeld = true, homeHeld = false;
+                Form[] open = null;
+                Timer closer = new Timer { Interval = 100 };
+                // Every message box the checks show is counted and closed.
+                closer.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Except(open).ToList())
+                    {
+                        messages++;
+                        box.Close();
+                    }
+                };
+                form.Shown += (sender, e) =>
+                {
+                    open = Application.OpenForms.Cast<Form>().ToArray();
+                    closer.Start();
+                    form.usernameTextbox.Text = "DEMO";
+                    inputHeld = Held(form.inputFilenameTextbox, @"\requests.txt");
+                    form.inputFilenameTextbox.Text = "requests.txt";
+                    homeHeld = Held(form.homedirTextbox, @"\feeds");
+                    form.homedirTextbox.Text = "";
+                    checkMessages = messages;
+                    Find<Button>(form, "myCancelButton").PerformClick();
+                };
+                form.ShowDialog();
+                closer.Dispose();
+
+                // A path from the root of the drive is absolute; a directory without a drive is not.
+                Assert.False(inputHeld);
+                Assert.True(homeHeld);
+                Assert.Equal(1, checkMessages);
+            }
         }
 
         [Fact]
