@@ -59,7 +59,8 @@ namespace DatafeedClient
         {
             if (t != null) {
                 // Abort ends the modal window's thread. This does nothing if no window was ever
-                // started.
+                // started. Later messages go to the log file alone.
+                displayMode = DisplayType.None;
                 t.Abort();
             }
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace DatafeedClient.Tests
@@ -23,6 +24,10 @@ namespace DatafeedClient.Tests
             Assert.True(window.Visible);
             Assert.Equal(new object[] { "Line #1: 'AAPL'", "1 Records Processed..." }, window.outputListBox.Items.Cast<object>());
             DfLogger.closeWindow();
+
+            // After the window's thread has ended, a message still logs without waiting on it.
+            ((Thread)typeof(DfLogger).GetField("t", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Join();
+            Assert.True(Task.Run(() => DfLogger.LogMessage("Did not complete successfully.")).Wait(10000));
         }
     }
 }
