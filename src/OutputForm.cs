@@ -30,9 +30,9 @@ namespace DatafeedClient
             else
             {
                 outputListBox.Items.Add(text);
-                // Select the newly added line so the list scrolls to show it; SelectedIndex starts
-                // at -1, so the first add selects index 0.
-                outputListBox.SelectedIndex = outputListBox.SelectedIndex + 1;
+                // Select the newly added line so the list scrolls to show it, wherever the user
+                // clicked before.
+                outputListBox.SelectedIndex = outputListBox.Items.Count - 1;
             }
         }
 
