@@ -48,14 +48,14 @@ namespace DatafeedClient
             }
             else
             {
-                // At the maximum the bar wraps to zero before stepping, so the +1 can never exceed
-                // Maximum and throw. This keeps the bar moving when commands outnumber the counted
-                // lines.
+                // At the maximum the bar wraps to zero before stepping, and Increment stops at
+                // Maximum, so the step never throws, even with a Maximum of 0. This keeps the bar
+                // moving when commands outnumber the counted lines.
                 if ( this.datafeedProgress.Value == this.datafeedProgress.Maximum )
                 {
                     this.datafeedProgress.Value = this.datafeedProgress.Minimum;
                 }
-                this.datafeedProgress.Value += 1;
+                this.datafeedProgress.Increment(1);
             }
         }
     }
