@@ -28,6 +28,8 @@ namespace DatafeedClient
         // buffer for receiving data
         private byte[] m_byBuff = new byte[32767];
         private String strWorkingData = "";
+        // guards strWorkingData, which the receive callback fills while a wait takes it
+        private readonly object workingDataLock = new object();
 
         public ScriptingTelnet(String Address, int Port, int CommandTimeout, StreamWriter OutputStream)
         {
@@ -49,7 +51,16 @@ namespace DatafeedClient
         private void OnReceivedData(IAsyncResult ar)
         {
             Socket sock = (Socket)ar.AsyncState;
-            int bytesread = sock.EndReceive(ar);
+            int bytesread;
+            try
+            {
+                bytesread = sock.EndReceive(ar);
+            }
+            catch (ObjectDisposedException)
+            {
+                // Disconnect closed the socket while this receive was pending.
+                return;
+            }
 
             if (bytesread > 0)
             {
@@ -124,7 +135,10 @@ namespace DatafeedClient
                 {
                     processingResponse = true;
                 }
-                strWorkingData += temp;
+                lock (workingDataLock)
+                {
+                    strWorkingData += temp;
+                }
 
                 AsyncCallback recieveData = new AsyncCallback(OnReceivedData);
 
@@ -235,7 +249,7 @@ namespace DatafeedClient
             try
             {
                 // create a new socket
-                s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                s = new Socket(addr[0].AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 iep = new IPEndPoint(addr[0], port);
                 // connect the socket
                 s.Connect(iep);
@@ -245,6 +259,8 @@ namespace DatafeedClient
             }
             catch (Exception)
             {
+                if (s != null)
+                    s.Close();
                 return false;
             }
         }
@@ -290,11 +306,14 @@ namespace DatafeedClient
             }
 
             int ret = 0;
-            String value = strWorkingData;
+            String value;
+            lock (workingDataLock)
+            {
+                value = strWorkingData;
+                strWorkingData = "";
+            }
             if (value.Contains("M")) //modify
                 ret = 1;
-
-            strWorkingData = "";
 
             return ret;
         }
@@ -323,6 +342,10 @@ namespace DatafeedClient
                 }
             }
 
+            lock (workingDataLock)
+            {
+                strWorkingData = "";
+            }
             return WaitResult;
         }
 

@@ -105,6 +105,20 @@ namespace DatafeedClient.Tests
             Assert.Contains("Completed Successfully.", Text("home", "DCI.LOG"));
         }
 
+        // The socket takes the family of the server's address; a pending receive ends quietly
+        // when the connection is closed.
+        [Fact]
+        public void ConnectsToAnIPv6Server()
+        {
+            TcpListener v6 = new TcpListener(IPAddress.IPv6Loopback, 0);
+            v6.Start();
+            ScriptingTelnet st = new ScriptingTelnet("::1", ((IPEndPoint)v6.LocalEndpoint).Port, 5,
+                new StreamWriter(new MemoryStream()));
+            Assert.True(st.Connect());
+            st.Disconnect();
+            v6.Stop();
+        }
+
         [Fact]
         public void FailedRunsExitOneAndLogWhy()
         {
