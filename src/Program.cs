@@ -134,6 +134,7 @@ namespace DatafeedClient
             catch (IOException oops)
             {
                 DfLogger.LogMessage("Can not open " + outputFileName + ": " + oops.Message);
+                inputFile.Close();
                 return false;
             }
             outputFile.AutoFlush = true;
@@ -154,12 +155,17 @@ namespace DatafeedClient
                 if (dfLoginResult == -1)
                 {
                     DfLogger.LogMessage("Could not login!");
+                    inputFile.Close();
+                    st.Disconnect();
+                    st.closeOutputFile();
                     return false;
                 }
             }
             else
             {
                 DfLogger.LogMessage("Could not connect!");
+                inputFile.Close();
+                st.closeOutputFile();
                 return false;
             }
 
@@ -194,6 +200,7 @@ namespace DatafeedClient
 
             st.SendAndWait("X");
             st.closeOutputFile();
+            inputFile.Close();
             return true;
         }
 
@@ -234,9 +241,9 @@ namespace DatafeedClient
             {
                 foreach (String s in args)
                 {
-                    // Arguments take the form key=value. Only the text up to a second '=' is kept
-                    // as the value, and keys are matched case-insensitively.
-                    string[] words = s.Split('=');
+                    // Arguments take the form key=value. The value is all the text after the first
+                    // '=', and keys are matched case-insensitively.
+                    string[] words = s.Split(new char[] { '=' }, 2);
                     string token = words[0].ToLower();
                     string valu = "";
                     if (words.Length > 1)
@@ -303,7 +310,8 @@ namespace DatafeedClient
 
                 // Command line values win. The INI file is read only if some setting is still
                 // missing. If it is not read, home_dir stays empty.
-                if (dfUser.Length == 0 || dfPassword.Length == 0 || dfLogfile.Length == 0 || iPort == 0 || dfServer.Length == 0 || dfDisplay.Length == 0)
+                if (dfUser.Length == 0 || dfPassword.Length == 0 || dfLogfile.Length == 0 || iPort == 0 || dfServer.Length == 0 || dfDisplay.Length == 0
+                    || inputFileName.Length == 0 || outputFileName.Length == 0)
                 {
                     wdciIni = IniFile.getIniFile(DfConstants.ININAME);
                 }
@@ -403,9 +411,8 @@ namespace DatafeedClient
                     }
                     if (iPort == 0)
                     {
-                        // int.Parse throws on a non-numeric INI port, which would end the program
-                        // here.
-                        iPort = int.Parse(wdciIni.IniReadValue("config", "port", "0"));
+                        // A non-numeric INI port leaves iPort 0, so the default port is used.
+                        int.TryParse(wdciIni.IniReadValue("config", "port", "0"), out iPort);
                         if ( iPort != 0 )
                         {
                             Logmsgs.Enqueue("Port: " + iPort + " (" + wdciIni.getIniPath() + ")");

@@ -86,6 +86,12 @@ namespace DatafeedClient.Tests
         [Fact]
         public void RunFromSavedSettings()
         {
+            // With every other setting given, input.txt and output.txt still default to home_dir.
+            string company = Path.Combine(config.Dir, Program.DfConstants.COMPANYNAME);
+            File.Copy(Path.Combine(config.Dir, "in.txt"), Path.Combine(company, "input.txt"));
+            Assert.Equal(0, Run("inputfile=", "outputfile="));
+            Assert.Equal(Expected, File.ReadAllLines(Path.Combine(company, "output.txt")));
+
             string home = Path.Combine(config.Dir, "home");
             Directory.CreateDirectory(home);
             File.Copy(Path.Combine(config.Dir, "in.txt"), Path.Combine(home, "in.txt"));
