@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using Xunit;
 
 namespace DatafeedClient.Tests
@@ -23,10 +24,15 @@ namespace DatafeedClient.Tests
             DfLogger.LogMessage("1 Records Processed...");
             Assert.True(window.Visible);
             Assert.Equal(new object[] { "Line #1: 'AAPL'", "1 Records Processed..." }, window.outputListBox.Items.Cast<object>());
+            // Under Mono an abort that lands inside a window message goes to ThreadException, and
+            // with no handler to Application.Exit, whose FormClosing would end the test process.
+            ThreadExceptionEventHandler aborted = (sender, e) => { };
+            Application.ThreadException += aborted;
             DfLogger.closeWindow();
 
             // After the window's thread has ended, a message still logs without waiting on it.
             ((Thread)typeof(DfLogger).GetField("t", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Join();
+            Application.ThreadException -= aborted;
             Assert.True(Task.Run(() => DfLogger.LogMessage("Did not complete successfully.")).Wait(10000));
         }
     }

@@ -57,6 +57,7 @@ namespace DatafeedClient.Tests
                     Find<Button>(form, "myCancelButton").PerformClick();
                 };
                 form.ShowDialog();
+                form.Dispose();
                 closer.Dispose();
 
                 // A path from the root of the drive is absolute; a directory without a drive is not.
@@ -90,6 +91,7 @@ namespace DatafeedClient.Tests
                     Find<Button>(form, "OKButton").PerformClick();
                 };
                 form.ShowDialog();
+                form.Dispose();
 
                 Program.IniFile ini = Program.IniFile.getIniFile(Program.DfConstants.ININAME);
                 Assert.Equal(config.IniPath, ini.getIniPath().Replace('\\', '/'));
